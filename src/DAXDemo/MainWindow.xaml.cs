@@ -78,14 +78,20 @@ namespace DAXDemo
         {
             _api = FentetiaGateway.Instance.DAXMgr;
 
-            FentetiaGateway.Instance.APIServiceExited += Instance_APIServiceExited;
+            // Only the first run subscribes and saves the startup states; a run after a service
+            // exit keeps the user's original states for OnClosed.
+            if (!isInitialized)
+            {
+                FentetiaGateway.Instance.APIServiceExited += Instance_APIServiceExited;
 
-            // Startup states are saved so OnClosed can put them back. A COM failure here ends the
-            // app through ShieldAction.
-            ShieldAction(delegate { enabledStateAtStartup = _api.FentetiaEnable; });
-            ShieldAction(delegate { profileActiveAtStartup = _api.ActiveProfile; });
+                // Startup states are saved so OnClosed can put them back. A COM failure here ends the
+                // app through ShieldAction.
+                ShieldAction(delegate { enabledStateAtStartup = _api.FentetiaEnable; });
+                ShieldAction(delegate { profileActiveAtStartup = _api.ActiveProfile; });
+                isInitialized = true;
+            }
 
-            _viewModel.IsFentetiaOn = _api.FentetiaEnable;
+            ShieldAction(delegate { _viewModel.IsFentetiaOn = _api.FentetiaEnable; });
         }
 
         private void Instance_APIServiceExited()
@@ -565,6 +571,7 @@ namespace DAXDemo
 
         int profileActiveAtStartup;
         private bool enabledStateAtStartup;
+        private bool isInitialized = false;
 
         private void demoPlayer_MouseDown(object sender, MouseButtonEventArgs e)
         {
